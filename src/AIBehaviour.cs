@@ -77,6 +77,8 @@ public class AIBehaviour : MonoBehaviour
 		if(GlobalInfo.MainGameInfo.pauseFlag || deathFlag)
 			{ 				
 				animator.SetFloat("Speed", 0f);
+				if(navAgent != null)
+					navAgent.Stop ();
 				
 				if(audioSource != null)
 					audioSource.volume = 0f;

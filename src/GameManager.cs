@@ -688,6 +688,8 @@ public class GameManager : MonoBehaviour
 		}
 		}
 
+		grenadeAmmo_Label.text = GlobalInfo.MainGameInfo.currentGrenadeCount.ToString();
+
 		#region Health Bar
 
 		// Health is treated as a 0 to 100 scale, so a health of 75 fills three quarters of the
