@@ -320,8 +320,8 @@ namespace UnityEngine
 	{
 		Transform parentTransform;
 		List<Transform> children = new List<Transform>();
-		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
+		Vector3 localPosition;
+		Quaternion localRotation = Quaternion.identity;
 
 		public Vector3 position
 		{

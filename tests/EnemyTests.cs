@@ -38,16 +38,17 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void Job12_GrenadeOnTheGroundHitsSoldiersWithinTenUnitsOnly()
+	public void Job12_GrenadeOnTheGroundHitsSoldiersAndThePlayerWithinTenUnitsOnly()
 	{
 		Example e = Playing(0);
-		Object.Instantiate(e.character.grenade, new Vector3(0, 3, 13), Quaternion.identity);
+		Object.Instantiate(e.character.grenade, new Vector3(0, 3, 9), Quaternion.identity);
 		Run(e, "wait 0.5");
 		Assert.NotNull(GameObject.Find("Grenade(Clone)"));
 		Run(e, "wait 1");
 		Assert.True(Info.fireLaunchedFlag);
 		Assert.Equal(30, e.soldiers[0].health);
 		Assert.Equal(100, e.soldiers[2].health);
+		Assert.InRange(Info.health, 45, 50);
 		Assert.Null(GameObject.Find("Grenade(Clone)"));
 		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
 	}
