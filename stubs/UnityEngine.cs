@@ -258,6 +258,22 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>
+		/// The components of that type on every active object.
+		/// </summary>
+		internal static List<T> Active<T>() where T : Component
+		{
+			List<T> list = new List<T>();
+			foreach(GameObject g in all.ToArray())
+			{
+				if(g.activeInHierarchy == true)
+				{
+					list.AddRange(g.components.FindAll(c => c is T).ConvertAll(c => (T)c));
+				}
+			}
+			return list;
+		}
+
 		public static GameObject Find(string name)
 		{
 			return all.Find(g => g.name == name && g.activeInHierarchy);
@@ -275,10 +291,10 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach(Component c in components.ToArray())
+			foreach(Component c in activeInHierarchy == true ? components.FindAll(k => k is MonoBehaviour) : new List<Component>())
 			{
 				MethodInfo found = null;
-				foreach(MethodInfo m in c is MonoBehaviour && activeInHierarchy ? c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : new MethodInfo[0])
+				foreach(MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					ParameterInfo[] p = m.GetParameters();
 					if(m.Name == methodName && p.Length == 1 && value != null && p[0].ParameterType.IsInstanceOfType(value))
@@ -443,7 +459,7 @@ namespace UnityEngine
 			Time.time += deltaTime;
 			Time.frameCount++;
 			Physics.Step(deltaTime, contacts);
-			foreach(MonoBehaviour b in Behaviours())
+			foreach(MonoBehaviour b in GameObject.Active<MonoBehaviour>())
 			{
 				if(b.awoken == false)
 				{
@@ -451,7 +467,7 @@ namespace UnityEngine
 					Call(b, "Awake");
 				}
 			}
-			foreach(MonoBehaviour b in Behaviours())
+			foreach(MonoBehaviour b in GameObject.Active<MonoBehaviour>())
 			{
 				if(b.enabled == true && b.started == false && b.gameObject.activeInHierarchy == true)
 				{
@@ -462,7 +478,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			foreach(MonoBehaviour b in Behaviours())
+			foreach(MonoBehaviour b in GameObject.Active<MonoBehaviour>())
 			{
 				if(b.enabled == true && b.started == true && b.gameObject.activeInHierarchy == true)
 				{
@@ -491,19 +507,6 @@ namespace UnityEngine
 			{
 				Remove(child.gameObject);
 			}
-		}
-
-		static List<MonoBehaviour> Behaviours()
-		{
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach(GameObject g in GameObject.all.ToArray())
-			{
-				if(g.activeInHierarchy == true)
-				{
-					list.AddRange(g.components.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c));
-				}
-			}
-			return list;
 		}
 
 		static object Call(MonoBehaviour b, string name)
@@ -684,15 +687,7 @@ namespace UnityEngine
 
 		static List<Collider> Colliders()
 		{
-			List<Collider> list = new List<Collider>();
-			foreach(GameObject g in GameObject.all)
-			{
-				if(g.activeInHierarchy == true)
-				{
-					list.AddRange(g.components.FindAll(c => c is Collider col && col.enabled).ConvertAll(c => (Collider)c));
-				}
-			}
-			return list;
+			return GameObject.Active<Collider>().FindAll(c => c.enabled);
 		}
 
 		/// <summary>
@@ -737,7 +732,11 @@ namespace UnityEngine
 				}
 				body.velocity = body.velocity + gravity * deltaTime;
 				g.transform.position = g.transform.position + body.velocity * deltaTime;
-				foreach(Collider other in own == null ? new List<Collider>() : Colliders())
+				if(own == null)
+				{
+					continue;
+				}
+				foreach(Collider other in Colliders())
 				{
 					Vector3 p = other.ClosestPoint(own.transform.position + own.center);
 					if(other.gameObject == g || (own.ClosestPoint(p) - p).magnitude > 0.001f)
