@@ -1480,6 +1480,8 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	IEnumerator Death()
 	{
+		GlobalInfo.MainGameInfo.pauseFlag= true;
+
 		if(mainCharacter.GetComponent<Animator>() != null)
 		{
 			mainCharacter.gameObject.SetActive(false);
@@ -1487,8 +1489,6 @@ public class GameManager : MonoBehaviour
 		
 		yield return new WaitForSeconds(3.0f);
 		
-		GlobalInfo.MainGameInfo.pauseFlag= true;
-
 		backgroundPanel.SetActive(true);
 		backgroundPanel.GetComponent<TweenAlpha>().PlayForward();
 

@@ -63,12 +63,14 @@ public class CharacterTests
 	{
 		Example e = Playing(0);
 		Info.health = 0;
-		Run(e, "wait 1.1");
+		string printed = Run(e, "wait 1.1");
 		Assert.False(e.game.mainCharacter.gameObject.activeSelf);
 		Assert.True(e.game.level_Fails_no_Health.gameObject.activeSelf && Info.levelFail);
 		Assert.False(e.game.failPanel.activeSelf);
-		Run(e, "wait 3");
+		printed += Run(e, "wait 3");
 		Assert.True(e.game.failPanel.activeSelf);
+		Assert.Equal(2, printed.Split("ad: place 3").Length);
+		Assert.Equal(2, printed.Split("sound: levelFailure").Length);
 
 		e = Playing(0);
 		Info.gameTime = 1.5f;
