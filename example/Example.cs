@@ -15,7 +15,7 @@ public class Example
 	public TouchController touch;
 	public Camera mainCamera;
 	public CharacterBehaviour character;
-	public AIBehaviour[] soldiers = new AIBehaviour[3];
+	public AIBehaviour[] soldiers;
 	int mission;
 
 	static void Main(string[] args)

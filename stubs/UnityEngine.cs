@@ -722,11 +722,11 @@ namespace UnityEngine
 		/// </summary>
 		internal static void Step(float deltaTime, HashSet<(Collider, Collider)> contacts)
 		{
-			foreach(GameObject g in GameObject.all.ToArray())
+			foreach(Rigidbody body in GameObject.Active<Rigidbody>())
 			{
-				Rigidbody body = g.GetComponent<Rigidbody>();
+				GameObject g = body.gameObject;
 				Collider own = g.GetComponent<Collider>();
-				if(body == null || g.activeInHierarchy == false)
+				if(g.activeInHierarchy == false)
 				{
 					continue;
 				}
@@ -766,11 +766,7 @@ namespace UnityEngine
 		/// </summary>
 		public static Camera main
 		{
-			get
-			{
-				GameObject g = GameObject.all.Find(o => o.activeInHierarchy && o.CompareTag("MainCamera") && o.GetComponent<Camera>() != null);
-				return g == null ? null : g.GetComponent<Camera>();
-			}
+			get { return GameObject.Active<Camera>().Find(c => c.CompareTag("MainCamera")); }
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)
@@ -809,7 +805,7 @@ namespace UnityEngine
 		public void Play()
 		{
 			isPlaying = true;
-			Console.WriteLine("sound: " + (clip == null ? gameObject.name : clip.name));
+			PlayOneShot(clip);
 		}
 
 		public void Pause() { isPlaying = false; }
