@@ -175,7 +175,7 @@ public class AIBehaviour : MonoBehaviour
                                     // Only the first collider on the ray counts, so anything in
                                     // between blocks the hit. The default damage per hit is 0.5 *
                                     // 0.2 = 0.1.
-                                    if(Physics.Raycast(machineGunPos.position, ((mainPlayer.position + (mainPlayer.up * 2f)) - machineGunPos.position).normalized, out hitInfo, Mathf.Infinity))
+                                    if(Physics.Raycast(machineGunPos.position, ((mainPlayer.position + (mainPlayer.up * 2f) + randPos) - machineGunPos.position).normalized, out hitInfo, Mathf.Infinity))
                                     {
                                         if(hitInfo.collider.CompareTag("MainPlayer"))
                                         {
@@ -194,6 +194,7 @@ public class AIBehaviour : MonoBehaviour
                             if (Vector3.Distance(mainPlayer.position, this.transform.position) > 30f)
 							{
                                 animator.SetFloat("Speed", 40f);
+                                navAgent.Resume();
                                 navAgent.SetDestination(mainPlayer.position);
 							}
 							else
@@ -250,7 +251,7 @@ public class AIBehaviour : MonoBehaviour
 										muzzleFlash.SetActive(true);
 									
 									randPos = new Vector3 (Random.Range(-intellVal, intellVal), Random.Range(-intellVal, intellVal), Random.Range(-intellVal, intellVal));
-                                    if(Physics.Raycast(machineGunPos.position, ((mainPlayer.position + (mainPlayer.up * 2f)) - machineGunPos.position).normalized, out hitInfo, Mathf.Infinity))
+                                    if(Physics.Raycast(machineGunPos.position, ((mainPlayer.position + (mainPlayer.up * 2f) + randPos) - machineGunPos.position).normalized, out hitInfo, Mathf.Infinity))
                                     {
                                         if(hitInfo.collider.CompareTag("MainPlayer"))
                                         {
@@ -318,15 +319,14 @@ public class AIBehaviour : MonoBehaviour
 		if(health < 0)
 			return;
 		
-        // Only one blood effect runs at a time. While it runs, hittedLocalPos keeps the earlier
-        // hit, and the head check below uses that.
+        // Only one blood effect runs at a time.
+        hittedLocalPos = this.transform.InverseTransformPoint(pt);
         if(!bloodAction)
 		{
 			bloodAction = true;
 
             bloodParticle.SetActive(true);
             bloodParticle.transform.position = pt;
-            hittedLocalPos = this.transform.InverseTransformPoint(pt);
             StartCoroutine(CreateBlood());
 		}
 		

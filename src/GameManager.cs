@@ -446,7 +446,7 @@ public class GameManager : MonoBehaviour
 		
 		// The running sound starts only when nothing is playing on the source, so a gunshot
 		// PlayOneShot on the same source can hold it off for a moment.
-		if(GlobalInfo.MainGameInfo.chVer_Speed + GlobalInfo.MainGameInfo.chHor_Speed != 0.0f)
+		if(GlobalInfo.MainGameInfo.chVer_Speed != 0.0f || GlobalInfo.MainGameInfo.chHor_Speed != 0.0f)
 		{
 			if(mainAudioSource.isPlaying == false)
 			{
@@ -526,7 +526,7 @@ public class GameManager : MonoBehaviour
 
 		// Automatic fire: while the trigger is held, one round is spent every shot_Range seconds.
 		// With 0.3 that is about 3.3 rounds per second, so 30 rounds last about 9 seconds.
-		// White_Eage never sets shotPeriod, so it does not pass through here.
+		// OnShotPressed clears shotPeriod again for White_Eage, so it does not pass through here.
 		if(GlobalInfo.MainGameInfo.shotPeriod == true && GlobalInfo.MainGameInfo.reloading == false)
 		{
 			shotDelay_Time += Time.deltaTime;
@@ -625,7 +625,7 @@ public class GameManager : MonoBehaviour
 				
 				// Hits are applied only on fire ticks, so damage per second follows shot_Range
 				// rather than the frame rate. Impact effects spawn 0.3 units above the hit point.
-				if(raycastFlag == true)
+				if(raycastFlag == true && GlobalInfo.MainGameInfo.reloading == false)
 				{
 					#region Impact FX
 							
@@ -777,8 +777,8 @@ public class GameManager : MonoBehaviour
 	
 	/// <summary>
 	/// Firing needs rounds in the magazine and no sit, reload or action animation running, and it
-	/// raises aim if needed. For White_Eage only the flags are set here; its single shot happens on
-	/// release.
+	/// raises aim if needed. For White_Eage shotPeriod is cleared again; its single shot and its hit
+	/// happen on release.
 	/// </summary>
 	void OnShotPressed()
 	{
@@ -814,6 +814,7 @@ public class GameManager : MonoBehaviour
 			
 		case GlobalInfo.WeaponType.White_Eage:
 		{
+			GlobalInfo.MainGameInfo.shotPeriod = false;
 			return;
 		}
 		default:
@@ -926,6 +927,11 @@ public class GameManager : MonoBehaviour
 			}
 			
 			GlobalInfo.MainGameInfo.currentBulletCount--;
+			
+			if(raycastFlag == true && hitInfo.collider.CompareTag("AIPlayer") == true)
+			{
+				hitInfo.collider.gameObject.SendMessage("OnDamage", hitInfo.point, SendMessageOptions.DontRequireReceiver);
+			}
 			
 			mainCharacter.SendMessage("OnCharacterShotPressed", SendMessageOptions.DontRequireReceiver);
 			

@@ -829,22 +829,26 @@ namespace UnityEngine
 	public class NavMeshAgent : MonoBehaviour
 	{
 		public float speed = 3.5f;
-		bool moving;
+		bool hasPath, stopped;
 		Vector3 destination;
 
+		/// <summary>
+		/// A new destination does not undo Stop; only Resume does.
+		/// </summary>
 		public bool SetDestination(Vector3 target)
 		{
 			destination = target;
-			moving = true;
+			hasPath = true;
 			return true;
 		}
 
-		public void Stop() { moving = false; }
+		public void Stop() { stopped = true; }
+		public void Resume() { stopped = false; }
 
 		void Update()
 		{
 			Vector3 way = destination - transform.position;
-			if(moving == true)
+			if(hasPath == true && stopped == false)
 			{
 				transform.position = transform.position + (way.magnitude <= speed * Time.deltaTime ? way : way.normalized * speed * Time.deltaTime);
 			}

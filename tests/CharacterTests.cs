@@ -7,12 +7,14 @@ public class CharacterTests
 	[Fact]
 	public void Job08_EmptyMagazineReloadsAndFiringWorksAgainOnceTheReloadIsOver()
 	{
-		Example e = Playing(0, "look 0 0 5");
+		Example e = Playing(0, "look 0 1.5 15");
 		Assert.DoesNotContain("human_reloading", Run(e, "click OnReloadButtonPressed"));
 		Assert.False(Info.reloading);
 
+		e.soldiers[0].health = 1000;
 		Assert.Contains("sound: human_reloading", Run(e, "press FireButton", "wait 9.5"));
 		Assert.Equal("30/30", e.game.bulletAmmo_Label.text);
+		Assert.Equal(400, e.soldiers[0].health);
 		Run(e, "release FireButton", "press FireButton", "wait 0.5");
 		Assert.Equal("30/30", e.game.bulletAmmo_Label.text);
 		Run(e, "wait 2", "release FireButton", "press FireButton", "wait 1");

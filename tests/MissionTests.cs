@@ -101,8 +101,9 @@ public class MissionTests
 	[Fact]
 	public void Job10_PistolFiresOncePerReleaseAtMostOnceASecond()
 	{
-		Example e = Playing(0, "click OnSwitchWeapon", "wait 1.1", "press FireButton", "release FireButton");
+		Example e = Playing(0, "click OnSwitchWeapon", "wait 1.1", "look 0 1.5 15", "press FireButton", "wait 1", "release FireButton");
 		Assert.Equal("6/7", e.game.bulletAmmo_Label.text);
+		Assert.Equal(60, e.soldiers[0].health);
 		Run(e, "press FireButton", "release FireButton");
 		Assert.Equal("6/7", e.game.bulletAmmo_Label.text);
 		Run(e, "wait 1", "press FireButton", "release FireButton");
@@ -142,6 +143,7 @@ public class MissionTests
 		Assert.Equal(health, Info.health);
 		Run(e, "key Escape", "wait 4");
 		Assert.True(e.game.healthBar.value < health / 100);
+		Assert.True(e.soldiers[1].transform.position.magnitude < runner.magnitude - 2);
 	}
 
 	[Fact]
