@@ -5,7 +5,7 @@ using static Play;
 public class CharacterTests
 {
 	[Fact]
-	public void Job08_EmptyMagazineReloadsAndFiringWorksAgainOnceTheReloadIsOver()
+	public void EmptyMagazineReloadsAndFiringWorksAgainOnceTheReloadIsOver()
 	{
 		Example e = Playing(0, "look 0 1.5 15");
 		Assert.DoesNotContain("human_reloading", Run(e, "click OnReloadButtonPressed"));
@@ -23,7 +23,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void Job09_SwitchToThePistolAndBack()
+	public void SwitchToThePistolAndBack()
 	{
 		Example e = Playing(0, "click OnSwitchWeapon");
 		Assert.Equal(GlobalInfo.WeaponType.White_Eage, Info.currentWeaponType);
@@ -34,7 +34,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void Job11_SittingDropsAimAndFireAndTheNextPressStands()
+	public void SittingDropsAimAndFireAndTheNextPressStands()
 	{
 		Example e = Playing(0, "look 0 0 5", "click OnAimPressed", "click OnSitPressed");
 		Assert.True(Info.sitFlag);
@@ -48,7 +48,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void Job12_ThrownGrenadeLowersTheCountAndHitsTheSoldierNoneAtZero()
+	public void ThrownGrenadeLowersTheCountAndHitsTheSoldierNoneAtZero()
 	{
 		Example e = Playing(0, "look 0 1.5 15", "click OnGrenadeThrow");
 		Assert.Equal("1", e.game.grenadeAmmo_Label.text);
@@ -61,7 +61,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void Job17_NoHealthOrNoTimeFailsTheMission()
+	public void NoHealthOrNoTimeFailsTheMission()
 	{
 		Example e = Playing(0);
 		Info.health = 0;

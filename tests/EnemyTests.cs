@@ -5,7 +5,7 @@ using static Play;
 public class EnemyTests
 {
 	[Fact]
-	public void Job15_DamageByWeaponAndHeadShotsGrenadeAndMeleeAddGrenadeDamageDeathOnce()
+	public void DamageByWeaponAndHeadShotsGrenadeAndMeleeAddGrenadeDamageDeathOnce()
 	{
 		Example e = Playing(0);
 		AIBehaviour easy = e.soldiers[0], normal = e.soldiers[1], hard = e.soldiers[2];
@@ -38,7 +38,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void Job12_GrenadeOnTheGroundHitsSoldiersAndThePlayerWithinTenUnitsOnly()
+	public void GrenadeOnTheGroundHitsSoldiersAndThePlayerWithinTenUnitsOnly()
 	{
 		Example e = Playing(0);
 		Object.Instantiate(e.character.grenade, new Vector3(0, 3, 9), Quaternion.identity);

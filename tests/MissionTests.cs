@@ -5,7 +5,7 @@ using static Play;
 public class MissionTests
 {
 	[Fact]
-	public void Job01_MissionStartsOnItsPositionsWithLoadoutAndBriefing()
+	public void MissionStartsOnItsPositionsWithLoadoutAndBriefing()
 	{
 		Example e = Mission(2, "wait 1");
 		Assert.Equal(e.game.initPos[2].position, e.game.mainCharacter.position);
@@ -19,7 +19,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job02_BriefingHandsOverAfterTenAndAHalfSeconds()
+	public void BriefingHandsOverAfterTenAndAHalfSeconds()
 	{
 		Example e = Mission(1, "wait 10.4");
 		Assert.True(Info.pauseFlag);
@@ -34,7 +34,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job03_TapSkipsTheBriefingWhichDoesNotRunAgain()
+	public void TapSkipsTheBriefingWhichDoesNotRunAgain()
 	{
 		Example e = Mission(0, "wait 2", "tap");
 		Assert.False(Info.pauseFlag);
@@ -46,7 +46,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job04_EscapePausesWithAnAdAndResumesHalfASecondLater()
+	public void EscapePausesWithAnAdAndResumesHalfASecondLater()
 	{
 		Example e = Playing(0);
 		Assert.Contains("ad: place 2", Run(e, "key Escape"));
@@ -62,7 +62,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job05_StickAxesSetSpeedsAndTheRunningSound()
+	public void StickAxesSetSpeedsAndTheRunningSound()
 	{
 		Example e = Playing(0);
 		Assert.Contains("sound: human_running_Sound", Run(e, "axis Horizontal 1", "axis Mouse X 20", "axis Mouse Y 5"));
@@ -74,7 +74,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job06_CrosshairShowsRedOnASoldierWhiteElsewhere()
+	public void CrosshairShowsRedOnASoldierWhiteElsewhere()
 	{
 		Example e = Playing(0, "click OnAimPressed", "look 0 1.5 15");
 		Assert.True(e.game.aimSprite.activeSelf);
@@ -86,7 +86,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job07_HeldFireSpendsARoundEveryPointThreeSecondsAndHits()
+	public void HeldFireSpendsARoundEveryPointThreeSecondsAndHits()
 	{
 		Example e = Playing(0, "look 0 1.5 15");
 		Assert.Contains("sound: human_m16_singleShot", Run(e, "press FireButton", "wait 1"));
@@ -99,7 +99,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job10_PistolFiresOncePerReleaseAtMostOnceASecond()
+	public void PistolFiresOncePerReleaseAtMostOnceASecond()
 	{
 		Example e = Playing(0, "click OnSwitchWeapon", "wait 1.1", "look 0 1.5 15", "press FireButton", "wait 1", "release FireButton");
 		Assert.Equal("6/7", e.game.bulletAmmo_Label.text);
@@ -111,7 +111,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job13_MeleeStrikesTheFirstSoldierInFront()
+	public void MeleeStrikesTheFirstSoldierInFront()
 	{
 		Example e = Playing(0);
 		e.soldiers[0].transform.position = new Vector3(0, 0, 3);
@@ -122,7 +122,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job14_SoldiersWakeOnAShotTurnChaseFireAndStopWhilePaused()
+	public void SoldiersWakeOnAShotTurnChaseFireAndStopWhilePaused()
 	{
 		Example e = Playing(0, "look 0 0 5", "press FireButton", "release FireButton", "wait 0.1");
 		float before = e.soldiers[1].transform.position.magnitude;
@@ -147,7 +147,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job16_ClearedMissionShowsTheClearPanelAndAdvancesAfterFourTheComingSoonPanel()
+	public void ClearedMissionShowsTheClearPanelAndAdvancesAfterFourTheComingSoonPanel()
 	{
 		Example e = Playing(0);
 		KillAll(e);
@@ -169,7 +169,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job18_ResultButtonsSaveMaxLevelsAndLoadTheirScenes()
+	public void ResultButtonsSaveMaxLevelsAndLoadTheirScenes()
 	{
 		PlayerPrefs.SetInt("MaxLevels", 0);
 		Example e = Playing(0);
@@ -191,7 +191,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void Job19_HudShowsAmmoGrenadesTimeHealthScoreAndMiniMap()
+	public void HudShowsAmmoGrenadesTimeHealthScoreAndMiniMap()
 	{
 		Example e = Playing(0);
 		Info.killedNumber = 2;
