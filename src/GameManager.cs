@@ -4,7 +4,7 @@ using System.Collections;
 public class GameManager : MonoBehaviour 
 {
 	private Vector3 meleePos = Vector3.zero;
-	private bool whilteEagleActionFlag = false;
+	private bool whiteEagleActionFlag = false;
 	
 	private bool finalMission = false;
 	
@@ -885,7 +885,7 @@ public class GameManager : MonoBehaviour
 
 	/// <summary>
 	/// Enforces one pistol shot per second: the trail and the fire pose stay for 1 second before
-	/// whilteEagleActionFlag is cleared.
+	/// whiteEagleActionFlag is cleared.
 	/// </summary>
 	IEnumerator WhiteEagleDelay()
 	{
@@ -895,7 +895,7 @@ public class GameManager : MonoBehaviour
 
 		mainCharacter.SendMessage("OnCharacterShotReleased", SendMessageOptions.DontRequireReceiver);
 
-		whilteEagleActionFlag = false;
+		whiteEagleActionFlag = false;
 	}
 	
 	/// <summary>
@@ -921,7 +921,7 @@ public class GameManager : MonoBehaviour
 			
 			// This ignores a release while the previous pistol shot is still within its one-second
 			// window, or while reloading.
-			if(whilteEagleActionFlag == true || GlobalInfo.MainGameInfo.reloading == true)
+			if(whiteEagleActionFlag == true || GlobalInfo.MainGameInfo.reloading == true)
 			{
 				return;
 			}
@@ -936,7 +936,7 @@ public class GameManager : MonoBehaviour
 			mainCharacter.SendMessage("OnCharacterShotPressed", SendMessageOptions.DontRequireReceiver);
 			
 			eagleBulletTrail.SetActive(true);
-			whilteEagleActionFlag = true;
+			whiteEagleActionFlag = true;
 
 			mainAudioSource.PlayOneShot(human_m16_singleShot);
 
