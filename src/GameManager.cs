@@ -631,17 +631,17 @@ public class GameManager : MonoBehaviour
 							
 					if(hitInfo.collider.CompareTag("Sand") == true)
 					{
-						GameObject impactClone = (GameObject)Instantiate(concreteImpactParticle, GlobalInfo.MainGameInfo.targetPos + new Vector3(0.0f, 0.3f, 0.0f), Quaternion.identity);
+						Instantiate(concreteImpactParticle, GlobalInfo.MainGameInfo.targetPos + new Vector3(0.0f, 0.3f, 0.0f), Quaternion.identity);
 					}
 							
 					if(hitInfo.collider.CompareTag("Metal") == true)
 					{
-						GameObject impactClone = (GameObject)Instantiate(metalImpactParticle, GlobalInfo.MainGameInfo.targetPos + new Vector3(0.0f, 0.3f, 0.0f), Quaternion.identity);
+						Instantiate(metalImpactParticle, GlobalInfo.MainGameInfo.targetPos + new Vector3(0.0f, 0.3f, 0.0f), Quaternion.identity);
 					}
 					
 					if(hitInfo.collider.CompareTag("Wood") == true)
 					{
-						GameObject impactClone = (GameObject)Instantiate(woodImpactParticle, GlobalInfo.MainGameInfo.targetPos + new Vector3(0.0f, 0.3f, 0.0f), Quaternion.identity);
+						Instantiate(woodImpactParticle, GlobalInfo.MainGameInfo.targetPos + new Vector3(0.0f, 0.3f, 0.0f), Quaternion.identity);
 					}
 					#endregion
 	

@@ -20,7 +20,7 @@ public class GrenadeBehaviour : MonoBehaviour
 		// the player.
 		GlobalInfo.MainGameInfo.fireLaunchedFlag = true;
 
-		GameObject expl = (GameObject)Instantiate (explosion, col.contacts[0].point, Quaternion.identity);
+		Instantiate (explosion, col.contacts[0].point, Quaternion.identity);
 
 		// Soldiers and the player within 10 units of the first contact are told they were hit.
 		Collider[] cols = Physics.OverlapSphere(col.contacts[0].point, 10f);
