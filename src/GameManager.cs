@@ -1632,8 +1632,6 @@ public class GameManager : MonoBehaviour
 
 			else
 			{
-				GlobalInfo.MainGameInfo.currentMission = GlobalInfo.MainGameInfo.currentMission;
-			
 				StartCoroutine(SceneMenu());
 			}
 		}
